@@ -67,6 +67,7 @@ namespace Tests
             Assert.Equal("Email=a@b.vn PhoneNumber=0900",
                 string.Join(" ", item.MetadataContentObjs!.Select(m => $"{m.FieldName}={m.FieldValues}")));
             Assert.Contains("<li>Giờ mở - Ngô Lan</li>", await Page(client));
+            Assert.Equal("/trang-chu.html", (await Post(client, "?returnUrl=/trang-chu.html")).Headers.Location!.OriginalString);
         }
 
         [Fact]

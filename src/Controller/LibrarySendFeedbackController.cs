@@ -91,15 +91,14 @@ namespace SERP.OPACModules.LibrarySendFeedback.Controller
                     {
                         returnUrl = "/";
                     }
-                    // A leading "/" is prepended, so a returnUrl already starting with "/" becomes
-                    // "//..." and LocalRedirect rejects it as non-local.
-                    return LocalRedirect("/" + returnUrl);
+                    // The returnUrl gets a single leading "/", whether or not it already has one.
+                    return LocalRedirect("/" + returnUrl.TrimStart('/'));
                 }
                 else
                 {
                     // A null save result means failure; the user returns to the list page with an
                     // encoded error message while the original returnUrl is kept.
-                    var urlErrorTo = $"/{listFeedbackUrlPage}?returnUrl={returnUrl}&error={HttpUtility.UrlEncode("Gửi phản hồi - góp ý thất bại")}";
+                    var urlErrorTo = $"/{listFeedbackUrlPage}?returnUrl={HttpUtility.UrlEncode(returnUrl)}&error={HttpUtility.UrlEncode("Gửi phản hồi - góp ý thất bại")}";
                     return LocalRedirect($"{urlErrorTo}");
                 }
             }
@@ -108,7 +107,7 @@ namespace SERP.OPACModules.LibrarySendFeedback.Controller
                 // Any exception, including a missing library category, is logged and shown to the
                 // user only as a generic error.
                 _logger.LogError(ex, "");
-                var urlErrorTo = $"/{listFeedbackUrlPage}?returnUrl={returnUrl}&error={HttpUtility.UrlEncode("Lỗi không xác định")}";
+                var urlErrorTo = $"/{listFeedbackUrlPage}?returnUrl={HttpUtility.UrlEncode(returnUrl)}&error={HttpUtility.UrlEncode("Lỗi không xác định")}";
                 return LocalRedirect($"{urlErrorTo}");
             }
         }
