@@ -99,7 +99,7 @@ namespace SERP.OPACModules.LibrarySendFeedback.Controller
                     // A null save result means failure; the user returns to the list page with an
                     // encoded error message while the original returnUrl is kept.
                     var urlErrorTo = $"/{listFeedbackUrlPage}?returnUrl={HttpUtility.UrlEncode(returnUrl)}&error={HttpUtility.UrlEncode("Gửi phản hồi - góp ý thất bại")}";
-                    return LocalRedirect($"{urlErrorTo}");
+                    return LocalRedirect(urlErrorTo);
                 }
             }
             catch (Exception ex)
@@ -108,7 +108,7 @@ namespace SERP.OPACModules.LibrarySendFeedback.Controller
                 // user only as a generic error.
                 _logger.LogError(ex, "");
                 var urlErrorTo = $"/{listFeedbackUrlPage}?returnUrl={HttpUtility.UrlEncode(returnUrl)}&error={HttpUtility.UrlEncode("Lỗi không xác định")}";
-                return LocalRedirect($"{urlErrorTo}");
+                return LocalRedirect(urlErrorTo);
             }
         }
     }
